@@ -1,0 +1,9 @@
+namespace FenviRen.Variables
+{
+    /// <summary>
+    /// The random numeric variable base.
+    /// </summary>
+    public abstract class RandomNumericVariableBase : RandomVariableBase<double>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenviRen.Interfaces
+{
+    public interface IRelationGenerator<T>
+    {
+        IRelation<T> Generate(int size);
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenviRen.Interfaces
+{
+    public interface IVariable<T>
+    {
+        T Sample();
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenviRen.IntervalTree
+{
+    internal enum NodeColor
+    {
+        RED, BLACK
+    }
+}

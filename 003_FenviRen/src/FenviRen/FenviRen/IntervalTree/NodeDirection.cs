@@ -1,0 +1,8 @@
+namespace FenviRen.IntervalTree
+{
+    enum NodeDirection
+    {
+        LEFT, RIGHT, NONE
+
+    }
+}

@@ -20,19 +20,19 @@ namespace IXLALIOQueryGeneration
         public static void Main(string[] args)
         {
 
-            IPredicate<test> p = new ComparableAttributePredicate<test, double>(t => t.Weight, ComparisonType.GreaterThan, 130);
-            IPredicate<test> p1 = new ComparableAttributePredicate<test, double>(t => t.Weight, ComparisonType.LessThan, 180);
+            IPredicate<test> p = new ComparableAttributePredicate<test, double>(t => t.Weight, ComparisonType.GREATER_THAN, 130);
+            IPredicate<test> p1 = new ComparableAttributePredicate<test, double>(t => t.Weight, ComparisonType.LESS_THAN, 180);
             IPredicate<test> pand = new BinaryPredicate<test>(p, p1, BinaryComparisonType.AND);
-            IPredicate<test> p2 = new ComparableAttributePredicate<test, double>(t => t.Weight, ComparisonType.GreaterThan, 150);
+            IPredicate<test> p2 = new ComparableAttributePredicate<test, double>(t => t.Weight, ComparisonType.GREATER_THAN, 150);
 
             IPredicate<test> pband = new BinaryPredicate<test>(p2, pand, BinaryComparisonType.AND);
 
             var per = pband.PercentOfRelation();
-            var p4test = pband.ComputeIntervals();
-            var interpreduced = p4test.ToPredicate(t => t.Weight);
+            var p4test = pband.ComputeIntervals<test, double>();
+            var interpreduced = p4test.ToPredicate<test, double>(t => t.Weight);
 
 
-            ICachedQueryBatchExperiment<test> qbe = new CachedQueryBatchExperiment<test>(10, 100000, 50000, new UniformVariable(.025, .075), .4, SemanticQueryType.SEMANTIC_HIT, .30);
+            ICachedQueryBatchExperiment<test> qbe = new CachedQueryBatchExperiment<test>(10, 100000, 50000, new UniformVariable(.025, .075), .4, SemanticQueryType.HIT, .30);
             IQueryBatchGenerator<test> semanticBatchGenerator = 
                 new SingleAttributeCachedQueryBatchGenerator<test, double> (qbe, t => t.Weight, null);
 
@@ -40,7 +40,7 @@ namespace IXLALIOQueryGeneration
             ComparableAttributePredicateGenerator<test> comparablePredicateGenerator = new ComparableAttributePredicateGenerator<test>();
             IPredicate<test> p3 = comparablePredicateGenerator.GenerateAttributePredicate(t => t.Weight, new ConstantVariable(.1));
             Console.WriteLine(p3.ToString());
-            var p3test = p3.ComputeIntervals();
+            var p3test = p3.ComputeIntervals<test, double>();
 
             Console.WriteLine(string.Join(", ", p3test.Select(t=> string.Format("[{0},{1}]", t.Start, t.End))));
 

@@ -1,4 +1,3 @@
-using FenviRen.Exceptions;
 using FenviRen.Interfaces;
 using FenviRen.Variables;
 using System;
@@ -87,7 +86,7 @@ namespace IXLALIOExperiments.Implementaions
         public CachedQueryBatchExperiment(int maxCacheRegions, int relationSize, int maxCachedTuples, 
             RandomNumericVariableWithMeanBase queryPercentOfTotalRelation, double experimentalPercent, SemanticQueryType experimentalVariable, double sematincHitPercent)
         {
-            if (experimentalVariable == SemanticQueryType.CACHE_MISS)
+            if (experimentalVariable == SemanticQueryType.MISS)
                 throw new InvalidOperationException($"Does not support experimenting on Cache Miss Percent");
             MaxCacheRegions = maxCacheRegions;
             RelationSize = relationSize;

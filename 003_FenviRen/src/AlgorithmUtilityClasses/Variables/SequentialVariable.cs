@@ -2,10 +2,14 @@ namespace FenviRen.Variables
 {
     using System;
 
+    using MathNet.Numerics.Distributions;
+
+    using FenviRen.Interfaces;
+
     /// <summary>
     /// The sequential variable.
     /// </summary>
-    public class SequentialVariable : RandomNumericVariableBase
+    public class SequentialVariable : RandomNumericVariableBase, IQuantile<double>
     {
         /// <summary>
         /// Tracking the current consequtive count
@@ -114,5 +118,33 @@ namespace FenviRen.Variables
         /// Gets or sets the count of same current value
         /// </summary>
         public int ConsecutiveCount { get => this.consecutiveCount; private set => this.consecutiveCount = value; }
+
+        /// <summary>
+        /// The value at a given probability, the sequence spreading evenly over [FirstValue, LastValueExclusive)
+        /// </summary>
+        /// <param name="probability">
+        /// The probability of the value
+        /// </param>
+        /// <returns>
+        /// The quantile function, which calculates the value of a probablity
+        /// </returns>
+        public double CalculateValue(double probability)
+        {
+            return ContinuousUniform.InvCDF(this.FirstValue, this.LastValueExclusive, probability);
+        }
+
+        /// <summary>
+        /// The probability that the sequence gives a value below the given one
+        /// </summary>
+        /// <param name="value">
+        /// The value
+        /// </param>
+        /// <returns>
+        /// The probablity of the variable below the value
+        /// </returns>
+        public double CalculateProbability(double value)
+        {
+            return ContinuousUniform.CDF(this.FirstValue, this.LastValueExclusive, value);
+        }
     }
 }

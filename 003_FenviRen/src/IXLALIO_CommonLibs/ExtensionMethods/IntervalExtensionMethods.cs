@@ -35,7 +35,7 @@ namespace FenviRen.ExtensionMethods
             else if(predicate is IComparableAttributePredicate<RT, AT>)
             {
                  IComparableAttributePredicate<RT, AT> cmpPred = predicate as IComparableAttributePredicate<RT, AT>;
-                 int compValue = cmpPred.CompareValue.CompareTo(value);
+                 int compValue = value.CompareTo(cmpPred.CompareValue);
                  switch(cmpPred.Type)
                  {
                      case ComparisonType.GREATER_THAN: return (compValue > 0);

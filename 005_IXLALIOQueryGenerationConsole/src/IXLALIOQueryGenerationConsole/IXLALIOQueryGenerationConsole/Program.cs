@@ -71,7 +71,7 @@ namespace IXLALIOQueryGenerationConsole {
 
         public static void GenerateQueryBatchFile() {
             string fqName1 = @"queryBatchIntegerRelation.txt";
-            IPredicate<ExpTable> c1 = new ComparableAttributePredicate<ExpTable, int>(t => t.Id, ComparisonType.EQUAL_TO, 8857);
+            IPredicate<ExpTable> c1 = new ComparableAttributePredicate<ExpTable, int>(t => t.Id, ComparisonType.EQUAL, 8857);
             double pr1 = c1.PercentOfRelation();
 
             Console.WriteLine("percentage: {0}", pr1);

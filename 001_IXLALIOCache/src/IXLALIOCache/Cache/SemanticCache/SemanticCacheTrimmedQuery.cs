@@ -33,22 +33,22 @@ namespace IXLALIOCache.Cache.SemanticCache
                 //---- In the case when there is no Cache match whatsoever the Remainder Query is the input query
                 if (this.ProbeQuery == null && this.RemainderQuery != null)
                 {
-                    return SemanticQueryType.NoMatch;
+                    return SemanticQueryType.MISS;
                 }
                 //---- This is the case when there is a hit in the cache the full query is the cached region.
                 else if (this.ProbeQuery != null && this.RemainderQuery == null && this.ProbeQuery == this.InputQuery)
                 {
-                    return SemanticQueryType.CompleteMatch;
+                    return SemanticQueryType.HIT;
                 }
                 //---- This is the case when there is a hit in the cache as well as a miss resulting in a split query
                 else if (this.ProbeQuery != null && this.RemainderQuery != null)
                 {
-                    return SemanticQueryType.IntersectMatch;
+                    return SemanticQueryType.PARTIAL;
                 }
                 //---- In the case that there is a hit in the cache but the project is complete containment.
                 else if (this.ProbeQuery != null && this.RemainderQuery == null)
                 {
-                    return SemanticQueryType.ContainstMatch;
+                    return SemanticQueryType.EXTENDED;
                 }
                 //---- If none of these criteria hold
                 else throw new InvalidOperationException("Unknown Trimmed Query type");

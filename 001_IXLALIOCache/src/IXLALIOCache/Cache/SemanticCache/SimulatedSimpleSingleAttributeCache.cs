@@ -87,6 +87,10 @@ namespace IXLALIOCache.Cache.SemanticCache {
                 var unCachedIntervals = cachedProbabilityIntervals.NegateIntervals(0d, 1d);
                 var intervalsEnoughSize =
                     unCachedIntervals.Where(i => i.End - i.Start > percentOfRelation).ToList();
+                while (intervalsEnoughSize.Count == 0) {
+                    percentOfRelation = percentOfRelationVariable.Sample();
+                    intervalsEnoughSize = unCachedIntervals.Where(i => i.End - i.Start > percentOfRelation).ToList();
+                }
                 Interval<double> pickedInterval;
                 if (intervalsEnoughSize.Count > 1) {
                     var pickFromIntervalsVar = new UniformVariable(0, intervalsEnoughSize.Count);
@@ -170,7 +174,7 @@ namespace IXLALIOCache.Cache.SemanticCache {
             var cp = ba.GenerateAttributeConjunctionRangePredicate(_attributeExpression
                 , new ConstantVariable(unCachedPercentOfRelation)
                 , cachedStartVar);
-            var bp = new BinaryPredicate<RT>(ep, cp, BinaryComparisonType.And);
+            var bp = new BinaryPredicate<RT>(ep, cp, BinaryComparisonType.OR);
 
 
             IQuery<RT, RT> sq = new SimpleQuery<RT>(cp);

@@ -36,13 +36,13 @@ namespace IXLALIOQueryGeneration.QueryBatchGenerator
             var batch = default(IList<IQuery<RT>>);
             switch (Experiment.ExperimentalVariable)
             {
-                case SemanticQueryType.CacheHit:
+                case SemanticQueryType.HIT:
                     batch = GenerateForCacheHitExperiment(size);
                     break;
-                case SemanticQueryType.PartialHit:
+                case SemanticQueryType.PARTIAL:
                     batch = GeneratForPartialHitExperiment(size);
                     break;
-                case SemanticQueryType.ExtendedHit:
+                case SemanticQueryType.EXTENDED:
                     batch = GeneratForExtendedHitExperiment(size);
                     break;
                     default:

@@ -93,6 +93,18 @@ namespace Tests
                 new CachedQueryBatchExperiment<test>(10, 100000, 50000, new UniformVariable(.025, .075), .4, SemanticQueryType.MISS, .3));
         }
 
+        [Fact]
+        public void SimulatedCacheEvictsTheLeastRecentlyUsedRegion()
+        {
+            var experiment = new CachedQueryBatchExperiment<test>(10, 100000, 10000, new ConstantVariable(.1), .5, SemanticQueryType.HIT, .3);
+            var cache = new SimulatedSimpleSingleAttributeCache<test, double>(t => t.Weight, experiment);
+            cache.GetCacheMiss(experiment.QueryPercentOfTotalRelation);
+            IQuery<test> newest = cache.GetCacheMiss(experiment.QueryPercentOfTotalRelation);
+
+            Assert.Equal(1, cache.RegionsInCache);
+            Assert.Same(newest, cache.GetCacheHit(experiment.QueryPercentOfTotalRelation));
+        }
+
         static SemanticCacheRegion<test, test> Region(int tuples, int minutesAgo)
         {
             var query = new SimpleQuery<test>(new ComparableAttributePredicate<test, double>(t => t.Weight, ComparisonType.GREATER_THAN, 130));

@@ -101,7 +101,7 @@ namespace Tests
             yield return new object[] { new ExponentialVariable(.4) };
             yield return new object[] { new ParetoVariable(1, 1.5) };
             yield return new object[] { new WeibullVariable(2, 1.5) };
-            yield return new object[] { new LogNormalVariable(1, 1) };
+            yield return new object[] { new LogNormalVariable() };
         }
 
         [Theory]

@@ -310,7 +310,7 @@ namespace IXLALIOQueryGeneration
         public static void TestLogNormalQuantile()
         {
             IList<double> sampled = new List<double>();
-            LogNormalVariable getRand = new LogNormalVariable(0, 1, double.PositiveInfinity);
+            LogNormalVariable getRand = new LogNormalVariable(1, 1, double.PositiveInfinity);
             double percent = .8;
             double n = 1000000;
             for (int i = 0; i < n; i++)

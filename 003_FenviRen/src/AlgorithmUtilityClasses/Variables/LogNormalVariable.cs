@@ -43,7 +43,7 @@ namespace FenviRen.Variables
         /// <param name="bound">
         /// The bound of sampled variables
         /// </param>
-        public LogNormalVariable(double mean = 0.0, double variance = 1.0, double bound = double.PositiveInfinity)
+        public LogNormalVariable(double mean = 1.0, double variance = 1.0, double bound = double.PositiveInfinity)
         {
             this.Mean = mean;
             this.Variance = variance;

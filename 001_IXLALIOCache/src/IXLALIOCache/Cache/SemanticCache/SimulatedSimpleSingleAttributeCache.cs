@@ -50,7 +50,7 @@ namespace IXLALIOCache.Cache.SemanticCache {
 
             while (SemanticRegions.Count > Experiment.MaxCacheableRegions && SemanticRegions.Count > 0) {
                 SemanticRegions
-                    .Remove(SemanticRegions.OrderByDescending(r => r.LastUsed)
+                    .Remove(SemanticRegions.OrderBy(r => r.LastUsed)
                         .First());
             }
         } //adds query to cache

@@ -110,9 +110,8 @@ namespace IXLALIOQueryGeneration
             }
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 double stdev = Math.Sqrt(getRand.Variance);
                 if (samp > getRand.Mean - stdev && samp < getRand.Mean + stdev)
                     cnt++;
@@ -137,9 +136,8 @@ namespace IXLALIOQueryGeneration
 
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 if (samp < x)
                     cnt++;
             }
@@ -163,9 +161,8 @@ namespace IXLALIOQueryGeneration
 
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 if (samp < x)
                     cnt++;
             }
@@ -189,9 +186,8 @@ namespace IXLALIOQueryGeneration
 
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 if (samp < x)
                     cnt++;
             }
@@ -217,9 +213,8 @@ namespace IXLALIOQueryGeneration
 
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 if (samp > lower && samp < upper)
                     cnt++;
             }
@@ -243,9 +238,8 @@ namespace IXLALIOQueryGeneration
 
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 if (samp < x)
                     cnt++;
             }
@@ -269,9 +263,8 @@ namespace IXLALIOQueryGeneration
 
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 if (samp < x)
                     cnt++;
             }
@@ -295,9 +288,8 @@ namespace IXLALIOQueryGeneration
 
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 if (samp < x)
                     cnt++;
             }
@@ -321,9 +313,8 @@ namespace IXLALIOQueryGeneration
 
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 if (samp < x)
                     cnt++;
             }
@@ -350,9 +341,8 @@ namespace IXLALIOQueryGeneration
 
             int cnt = 0;
 
-            foreach (double z in sampled)
+            foreach (double samp in sampled)
             {
-                double samp = (double)z;
                 if (samp > lower && samp < upper)
                     cnt++;
             }

@@ -18,10 +18,9 @@ namespace IXLALIOQueryGenerationConsole {
             Type type = typeof(T);
 
             foreach (PropertyInfo prop in type.GetProperties()) {
-                var attr = (TuplePropertyAttribute)prop.GetCustomAttribute(typeof(TuplePropertyAttribute));
+                var attr = prop.GetCustomAttribute(typeof(TuplePropertyAttribute));
                 if (attr != null) {
-                    var tem = prop.GetGetMethod().Invoke(tuple, null);
-                    sb.AppendFormat(ci, "{0}", tem);
+                    sb.AppendFormat(ci, "{0}", prop.GetGetMethod().Invoke(tuple, null));
                     sb.Append(separator);
                 }
             }

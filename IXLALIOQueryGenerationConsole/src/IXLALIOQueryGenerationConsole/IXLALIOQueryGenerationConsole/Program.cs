@@ -9,7 +9,7 @@ using System;
 namespace IXLALIOQueryGenerationConsole {
     class Program {
         public class IdSchema : RandomNumbericAttributeSchema {
-            public IdSchema() : base(new SequentialVariable(1, 2147483647, 1)) {; }
+            public IdSchema() : base(new SequentialVariable(1, int.MaxValue, 1)) {; }
         }
 
         public class NameSchema : RandomLowerAlphaStringAttributeSchema {

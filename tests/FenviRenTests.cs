@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FenviRen.Attributes;
 using FenviRen.ExtensionMethods;
 using FenviRen.Generators;
 using FenviRen.Interfaces;
@@ -16,6 +17,15 @@ using Xunit;
 
 namespace Tests
 {
+    public struct Row
+    {
+        [RandomTupleProperty(typeof(WeightSchema))]
+        public double Weight { get; set; }
+
+        [TupleProperty]
+        public int Id { get; set; }
+    }
+
     public class FenviRenTests
     {
         static IPredicate<test> Weight(ComparisonType type, double value)
@@ -59,6 +69,7 @@ namespace Tests
             string[] lines = relation.ToString().Split(Environment.NewLine);
             Assert.Equal("tests", lines[0]);
             Assert.StartsWith("\tId => 49, Name => ", lines[50]);
+            Assert.All(new RelationGenerator<Row>().Generate(5).Tuples, r => Assert.InRange(r.Weight, 100, 200));
         }
 
         [Fact]
@@ -91,6 +102,9 @@ namespace Tests
             Assert.Equal(2, row.Id);
             Assert.Equal(1.5, row.Weight);
             Assert.Equal("SELECT Id, Weight FROM tests WHERE Weight > 130", query.ToString());
+            var toRow = new Projection<test, Row>();
+            toRow.AddProjectedAttribute<double, double>(t => t.Weight, r => r.Weight, w => w);
+            Assert.Equal(150, toRow.Project(new test { Weight = 150 }).Weight);
         }
 
         public static IEnumerable<object[]> QuantileVariables()
@@ -122,6 +136,8 @@ namespace Tests
             var variable = new SequentialVariable(0, 3, 1, 2);
 
             Assert.Equal(new double[] { 0, 0, 1, 1, 2, 2, 0, 0 }, Enumerable.Range(0, 8).Select(i => variable.Sample()));
+            var wide = new SequentialVariable(0, 3, 7);
+            Assert.Equal(new double[] { 0, 1, 2, 0 }, Enumerable.Range(0, 4).Select(i => wide.Sample()));
             Assert.Equal(1.5, variable.CalculateValue(.5));
             Assert.Equal(.5, variable.CalculateProbability(1.5));
             Assert.Equal(0, variable.CalculateProbability(-1));
@@ -169,8 +185,9 @@ namespace Tests
             IPredicate<test> twoRanges = Or(first, Weight(ComparisonType.GREATER_THAN, 160));
             IPredicate<test> cut = And(And(Weight(ComparisonType.GREATER_THAN, 110), Weight(ComparisonType.LESS_THAN, 165)), twoRanges);
             Assert.Equal("[120,150], [160,165]", Show(cut.ComputeIntervals<test, double>()));
-            Assert.Equal("((Weight > 120 AND Weight < 150) OR (Weight > 160 AND Weight < 165))",
+            Assert.Equal("((Weight >= 120 AND Weight <= 150) OR (Weight >= 160 AND Weight <= 165))",
                 cut.ComputeIntervals<test, double>().ToPredicate<test, double>(t => t.Weight).ToString());
+            Assert.True(Weight(ComparisonType.EQUAL, 150).ComputeIntervals<test, double>().ToPredicate<test, double>(t => t.Weight).Match(new test { Weight = 150 }));
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace FenviRen.Query
                 {
                     var getMethod = propInfo.GetGetMethod();
                     var setMethod = propInfo.GetSetMethod();
-                    Action<RT, RT> setPropValue = (left, right) =>
+                    Action<RT, object> setPropValue = (left, right) =>
                     {
                         setMethod.Invoke(right, new object[] { getMethod.Invoke(left, null) });
                     };

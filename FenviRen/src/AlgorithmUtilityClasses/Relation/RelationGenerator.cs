@@ -38,10 +38,10 @@ namespace FenviRen.Relation
 
             var type = typeof(RT);
 
-            var setGenProperies = new List<Action<RT>>();
+            var setGenProperies = new List<Action<object>>();
             foreach (var propInfo in type.GetProperties())
             {
-                Action<RT> dummy = null;
+                Action<object> dummy = null;
                 var attr = propInfo.GetCustomAttribute(typeof(TuplePropertyAttribute)) as TuplePropertyAttribute;
 
                 var setMethod = propInfo.GetSetMethod();
@@ -53,7 +53,7 @@ namespace FenviRen.Relation
 
                     var generator = randomTupleAttribute.AttributeSchema.GetGenerator();
 
-                    var setPropAction = new Action<RT>(t =>
+                    var setPropAction = new Action<object>(t =>
                     {
                         var randomValue = generator.GenerateObjectValue();
                         setMethod.Invoke(t, new[] { Convert.ChangeType(randomValue, parameterType) });
@@ -63,12 +63,12 @@ namespace FenviRen.Relation
                 }
                 else if (attr != null)
                 {
-                    var dummyValue = dummy = dummy ?? new Action<RT>(t =>
+                    var dummyValue = dummy = dummy ?? new Action<object>(t =>
                         {
                             object value = null;
-                            if (t.GetType().IsValueType)
+                            if (parameterType.IsValueType)
                             {
-                                value = Activator.CreateInstance(t.GetType());
+                                value = Activator.CreateInstance(parameterType);
                             }
 
                             setMethod.Invoke(t, new[] { value });
@@ -79,13 +79,13 @@ namespace FenviRen.Relation
 
             Func<RT> createTupleFunc = () =>
                 {
-                    RT tuple = default(RT) != null ? default(RT) : new RT();
+                    object tuple = default(RT) != null ? default(RT) : new RT();
                     foreach (var action in setGenProperies)
                     {
                         action(tuple);
                     }
 
-                    return tuple;
+                    return (RT)tuple;
                 };
 
             for (var i = 0; i < size; i++)

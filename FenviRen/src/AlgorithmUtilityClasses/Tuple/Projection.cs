@@ -45,13 +45,13 @@ namespace FenviRen.Tuple
         /// </returns>
         public PT Project(RT tuple)
         {
-            var projectedTuple = default(PT) != null ? default(PT) : new PT();
+            object projectedTuple = default(PT) != null ? default(PT) : new PT();
             foreach (var ppa in this.AttributeProjections)
             {
                 ppa.ProjectAttributeFunc(tuple, projectedTuple);
             }
 
-            return projectedTuple;
+            return (PT)projectedTuple;
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace FenviRen.Tuple
             var projFunc = projectionExpression.Compile();
 
             var projectedPropInfo = toReference.RelationType.GetProperty(toReference.Name, toReference.AttributeType);
-            Action<RT, PT> projectAttrFunc =
+            Action<RT, object> projectAttrFunc =
                 (r, t) =>
                     {
                         var newAttribute = projFunc(relAttrFunc(r));

@@ -29,7 +29,7 @@ namespace FenviRen.Tuple
         /// <summary>
         /// The projected attribute
         /// </summary>
-        private Action<RT, PT> projectAttrFunc;
+        private Action<RT, object> projectAttrFunc;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ProjectionDesc{RT, PT}"/> class.
@@ -43,7 +43,7 @@ namespace FenviRen.Tuple
         /// <param name="projectAttrFunc">
         /// The projection function
         /// </param>
-        public ProjectionDesc(ITupleAttributeDesc relationAttrDesc, ITupleAttributeDesc projectionAttrDesc, Action<RT, PT> projectAttrFunc)
+        public ProjectionDesc(ITupleAttributeDesc relationAttrDesc, ITupleAttributeDesc projectionAttrDesc, Action<RT, object> projectAttrFunc)
         {
             this.RelationAttribute = relationAttrDesc;
             this.ProjectionAttribute = projectionAttrDesc;
@@ -63,7 +63,7 @@ namespace FenviRen.Tuple
         /// <summary>
         /// Gets the projection that is perfomed
         /// </summary>
-        public Action<RT, PT> ProjectAttributeFunc { get => this.projectAttrFunc; private set => this.projectAttrFunc = value; }
+        public Action<RT, object> ProjectAttributeFunc { get => this.projectAttrFunc; private set => this.projectAttrFunc = value; }
 
         /// <summary>
         /// Projection string

@@ -92,7 +92,7 @@ namespace FenviRen.Variables
 
                 if (this._currentValue >= this.LastValueExclusive)
                 {   
-                    this._currentValue = this.FirstValue + (this._currentValue - this.LastValueExclusive);
+                    this._currentValue = this.FirstValue + (this._currentValue - this.FirstValue) % (this.LastValueExclusive - this.FirstValue);
                 }
             }
 

@@ -277,9 +277,9 @@ namespace FenviRen.ExtensionMethods
             foreach(Interval<AT> interval in intervals)
             {
                 IComparableAttributePredicate<RT, AT> inStart = new ComparableAttributePredicate<RT,AT>(attributeExpression, 
-                    ComparisonType.GREATER_THAN, interval.Start);
+                    ComparisonType.GREATER_THAN_OR_EQUAL, interval.Start);
                 IComparableAttributePredicate<RT, AT> inEnd = new ComparableAttributePredicate<RT, AT>(attributeExpression,
-                    ComparisonType.LESS_THAN, interval.End);
+                    ComparisonType.LESS_THAN_OR_EQUAL, interval.End);
 
                 IBinaryPredicate<RT> tempPred = new BinaryPredicate<RT>(inStart, inEnd, BinaryComparisonType.AND);
 

@@ -24,7 +24,7 @@ namespace FenviRen.Interfaces
         /// <summary>
         /// Describes how to project the tuple
         /// </summary>
-        Action<RT, PT> ProjectAttributeFunc { get; }
+        Action<RT, object> ProjectAttributeFunc { get; }
     }
 
     /// <summary>

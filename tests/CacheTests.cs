@@ -47,6 +47,9 @@ namespace Tests
             Assert.Equal(15, batch.Count(q => q.Hit));
             for (int i = 0; i < batch.Count; i++)
                 Assert.Equal(batch[i].Hit, batch.Take(i).Any(q => !q.Hit && ReferenceEquals(q.Query, batch[i].Query)));
+            var experiment = new CachedQueryBatchExperiment<test>(10, 100000, 50000, new ConstantVariable(.05), .5, SemanticQueryType.HIT, .3);
+            var cached = new SingleAttributeCachedQueryBatchGenerator<test, double>(experiment, t => t.Weight, new[] { Region(0, 0) });
+            Assert.Equal("Cache Hit:", ProgramTests.Printed(() => cached.GenerateQueryBatch(1))[0]);
         }
 
         [Fact]

@@ -57,7 +57,7 @@ namespace IXLALIOQueryGeneration.QueryBatchGenerator
             var experimentalCount = 0;
             while (batch.Count < size)
             {
-                var experimentalPercent = (double)experimentalCount / (double)(batch.Count);
+                var experimentalPercent = batch.Count == 0 ? 0 : (double)experimentalCount / (double)(batch.Count);
                 if ((experimentalPercent < Experiment.PercentExperimental) && (_cacheSimulator.RegionsInCache > 0))
                 {
                     var query = _cacheSimulator.GetCacheHit(Experiment.QueryPercentOfTotalRelation);
@@ -82,7 +82,7 @@ namespace IXLALIOQueryGeneration.QueryBatchGenerator
             var experimentalCount = 0;
             while (batch.Count < size)
             {
-                var experimentalPercent = (double)experimentalCount / (double)(batch.Count);
+                var experimentalPercent = batch.Count == 0 ? 0 : (double)experimentalCount / (double)(batch.Count);
                 if ((experimentalPercent < Experiment.PercentExperimental) && (_cacheSimulator.RegionsInCache > 0))
                 {
                     var query = _cacheSimulator.GetCachePartialHit(Experiment.QueryPercentOfTotalRelation, new ConstantVariable(Experiment.PercentSemanticHit));
@@ -107,7 +107,7 @@ namespace IXLALIOQueryGeneration.QueryBatchGenerator
             var experimentalCount = 0;
             while (batch.Count < size)
             {
-                var experimentalPercent = (double)experimentalCount / (double)(batch.Count);
+                var experimentalPercent = batch.Count == 0 ? 0 : (double)experimentalCount / (double)(batch.Count);
                 if ((experimentalPercent < Experiment.PercentExperimental) && (_cacheSimulator.RegionsInCache > 0))
                 {
                     var query = _cacheSimulator.GetCacheExtendedHit(Experiment.QueryPercentOfTotalRelation);

@@ -151,6 +151,7 @@ namespace Tests
             Assert.True(node.IsValidInRealDomain());
             node.UpGlobalRange = new AttributeNode<double>.Range(5, true);
             Assert.False(node.IsValidInRealDomain());
+            Assert.False(node.IsValidInIntegerDomain());
             node.LowGlobalRange = new AttributeNode<double>.Range(6, false);
             Assert.False(node.IsValidInIntegerDomain());
         }

@@ -97,8 +97,10 @@ namespace IXLALIOCache.Cache.SemanticCache
         /// <returns>True if valid, otherwise false.</returns>
         public Boolean IsValidInIntegerDomain()
         {
-            if (LowGlobalRange.Bound.CompareTo(UpGlobalRange.Bound) <= 0)
+            if (LowGlobalRange.Bound.CompareTo(UpGlobalRange.Bound) < 0)
                 return true;
+            if (LowGlobalRange.Bound.CompareTo(UpGlobalRange.Bound) == 0)
+                return !LowGlobalRange.IsOpenBound && !UpGlobalRange.IsOpenBound;   //---- only a closed single point range is valid
 
             return false;
         }
